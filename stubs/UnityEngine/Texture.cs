@@ -1,0 +1,106 @@
+// Stand-in for Unity's textures, render textures, PNG encoding and sprites.
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Texture : Object
+    {
+        public virtual int width { get; protected set; }
+        public virtual int height { get; protected set; }
+    }
+
+    public enum TextureFormat { RGB24, RGBA32, ARGB32 }
+
+    public class Texture2D : Texture
+    {
+        readonly TextureFormat format;
+        readonly Color[] pixels;
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain)
+        {
+            this.width = width; this.height = height; this.format = format;
+            pixels = new Color[width * height];
+        }
+
+        public void SetPixel(int x, int y, Color color)
+        {
+            if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color;
+        }
+
+        public Color GetPixel(int x, int y) => pixels[y * width + x];
+        public void Apply() { } // no GPU: pixels stay here
+
+        // Copies a block of the active render texture to (destX, destY).
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            RenderTexture rt = RenderTexture.active;
+            if (rt == null) return;
+            int sx = (int)source.x, sy = (int)source.y, w = (int)source.width, h = (int)source.height;
+            for (int y = Math.Max(sy, 0); y < Math.Min(sy + h, rt.height); y++)
+                for (int x = Math.Max(sx, 0); x < Math.Min(sx + w, rt.width); x++)
+                    SetPixel(destX + x - sx, destY + y - sy, rt.pixels[y * rt.width + x]);
+        }
+
+        // A real PNG: 8-bit RGB or RGBA, unfiltered rows, top row first.
+        public byte[] EncodeToPNG()
+        {
+            int ch = format == TextureFormat.RGB24 ? 3 : 4;
+            var raw = new byte[(1 + width * ch) * height];
+            int k = 0;
+            for (int y = height - 1; y >= 0; y--, k++) // Unity's y = 0 is the bottom row; filter byte 0
+                for (int x = 0; x < width; x++)
+                {
+                    Color c = pixels[y * width + x];
+                    raw[++k] = B(c.r); raw[++k] = B(c.g); raw[++k] = B(c.b);
+                    if (ch == 4) raw[++k] = B(c.a);
+                }
+            var idat = new MemoryStream();
+            using (var z = new ZLibStream(idat, CompressionLevel.Optimal, true)) z.Write(raw);
+            var png = new MemoryStream();
+            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+            Chunk(png, "IHDR", Be(width).Concat(Be(height)).Concat(new byte[] { 8, (byte)(ch * 4 - 10), 0, 0, 0 }).ToArray());
+            Chunk(png, "IDAT", idat.ToArray());
+            Chunk(png, "IEND", []);
+            return png.ToArray();
+        }
+
+        static byte B(float v) => (byte)Math.Round(Mathf.Clamp01(v) * 255);
+        static byte[] Be(int v) => new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v };
+        static readonly uint[] crcTable = Enumerable.Range(0, 256).Select(n => Enumerable.Range(0, 8)
+            .Aggregate((uint)n, (c, _) => (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1)).ToArray();
+
+        // Length, type, data, then CRC-32 of type and data.
+        static void Chunk(Stream s, string type, byte[] data)
+        {
+            byte[] body = type.Select(t => (byte)t).Concat(data).ToArray();
+            uint crc = ~body.Aggregate(~0u, (c, b) => crcTable[(c ^ b) & 255] ^ (c >> 8));
+            s.Write(Be(body.Length - 4)); s.Write(body); s.Write(Be((int)crc));
+        }
+    }
+
+    public class RenderTexture : Texture
+    {
+        public static RenderTexture active;
+        internal Color[] pixels; // what a camera rendered; opaque black until filled
+
+        public RenderTexture(int width, int height, int depth)
+        {
+            this.width = width; this.height = height;
+            pixels = Enumerable.Repeat(Color.black, width * height).ToArray();
+        }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
+            new Sprite { texture = texture, rect = rect };
+    }
+}
