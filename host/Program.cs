@@ -103,6 +103,7 @@ public static class Host
     /// <summary>Press and release over the first object at or under the target that takes pointer input.</summary>
     static void Press(GameObject target, float seconds)
     {
+        PlayerLoop.RunFrame();
         GameObject handler = null;
         foreach (Component c in target.GetComponentsInChildren<Component>())
         {
