@@ -29,7 +29,7 @@ public static class Program
 public static class Host
 {
     /// <summary>Game time that each input is followed by, so that intros and outros finish.</summary>
-    public const float Settle = 0.5f;
+    public const float Settle = 0.8f;
 
     /// <summary>A fresh player: the scene built and its first frame run.</summary>
     public static void Start()

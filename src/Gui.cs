@@ -21,7 +21,7 @@ public class GuiView : MonoBehaviour
     public static List<GuiView> Shown = new List<GuiView>();
 
     public float IntroLength = 0.3f;
-    public float OutroLength = 0.3f;
+    public float OutroLength = 0.75f;
 
     string clip;
     float clipTime;

@@ -85,6 +85,7 @@ public class GameTests : Play
         Assert.True(Views.BarteringTutorial.Visible);
         Rules.Amounts[0] = 0;
         Give(Wood, 100);
+        foreach (Building building in Rules.Buildings) building.SecondsSinceLastGeneration = -100;
         Run("tap Gui/BuildingStats/ExchangeTemplate(Clone)/Button");
         Assert.Equal(90, Amount(Wood), 0);
         Assert.Equal(50, Amount(Food), 0);
@@ -120,5 +121,78 @@ public class GameTests : Play
         DinoBehaviour dino = Game.Instance.World.Dinos[0];
         Assert.Equal(Layer.Dino, dino.gameObject.layer);
         Assert.False(Views.RateUs.Visible);
+    }
+}
+
+public class FlowTests : Play
+{
+    [Fact]
+    public void RateUsShowsAfterAThirdDinoAndAnswersStopOrReschedule()
+    {
+        BuyDinos(2);
+        Game.Instance.BuyDino();
+        Run("tap Gui/DinoUnlock/CloseButton");
+        Assert.True(Views.RateUs.Visible);
+        Run("tap Gui/RateUs/LaterButton");
+        Assert.True(Save.NextRateUsTime > System.DateTime.Now.AddDays(2));
+        Save.NextRateUsTime = System.DateTime.MinValue;
+        Views.RateUs.Show();
+        Run("tap Gui/RateUs/YesButton", "wait 1");
+        Assert.True(Save.RateUsDisabled);
+        Assert.Single(Application.OpenedURLs);
+        Assert.True(Views.OfflineReward.Visible);
+    }
+
+    [Fact]
+    public void PrestigeResetsTheRunAndKeepsTheBonus()
+    {
+        Build("Workplace1");
+        Rules.Produced = 4e6;
+        Run("tap Gui/TopBar/AsteroidButton");
+        Assert.Equal("315", Text("Gui/AsteroidPrompt/PromptText"));
+        Assert.True(Game.Instance.World.AsteroidPromptCamera.activeSelf);
+        Run("tap Gui/AsteroidPrompt/YesButton");
+        Assert.Equal(63, Rules.PrestigePoints);
+        Assert.Null(Rules.GetBuildingOfType(BuildingTypes.List[0]));
+        Assert.Null(Game.Instance.World.BuildingSites[0].BuildingBehaviour);
+        Assert.True(Find("Game/World/Workplace1/BuildHUD").activeSelf);
+        Assert.False(Game.Instance.World.AsteroidPromptCamera.activeSelf);
+    }
+
+    [Fact]
+    public void BackKeyGoesToTheTopPanelElseAsksToExit()
+    {
+        Run("tap Gui/MainMenu/Shop", "back");
+        Assert.False(Views.Shop.Visible);
+        Run("back");
+        Assert.True(Views.ConfirmExit.Visible);
+        Run("tap Gui/ConfirmExit/NoButton");
+        Assert.False(Views.ConfirmExit.Visible);
+        Run("back", "tap Gui/ConfirmExit/YesButton");
+        Assert.True(Application.QuitRequested);
+    }
+
+    [Fact]
+    public void PanelsFadeWhileAShownPanelsMaskCoversThem()
+    {
+        Views.AsteroidPrompt.Show();
+        Run("wait 0.5");
+        Assert.Equal(0, Views.MainMenu.CanvasGroup.alpha);
+        Assert.False(Views.TopBar.CanvasGroup.interactable);
+        Run("tap Gui/AsteroidPrompt/NoButton");
+        Assert.Equal(1, Views.MainMenu.CanvasGroup.alpha);
+    }
+
+    [Fact]
+    public void TappingWorkplace1CompletesTheTapTutorial()
+    {
+        Build("Workplace1");
+        Save.HoldTutorialComplete = true;
+        Save.PlayTime = 20 * 60 + 1;
+        Run("wait 0.1");
+        Assert.True(Find(Hud + "BuildingTapTutorial").activeSelf);
+        Run("tap Game/World/Workplace1/BuildingPrefab(Clone)");
+        Assert.False(Find(Hud + "BuildingTapTutorial").activeSelf);
+        Assert.True(Save.TapBuildingTutorialComplete);
     }
 }
