@@ -296,7 +296,8 @@ public static class Scene
 
     /// <summary>
     /// Fills a component's empty serialized fields as a scene would: a child object of the field's name
-    /// holding that component, empty arrays, blank materials. Fields that the game assigns itself are left.
+    /// holding that component, empty arrays, blank materials, and, as Unity's
+    /// serializer does, an empty instance of a serializable class. Fields that the game assigns itself are left.
     /// </summary>
     static void Fill(Component component)
     {
@@ -311,6 +312,10 @@ public static class Scene
                 if (fieldType.IsArray)
                 {
                     field.SetValue(component, Array.CreateInstance(fieldType.GetElementType(), 0));
+                }
+                else if (fieldType.IsSerializable && fieldType.IsClass && fieldType.Assembly == typeof(Game).Assembly)
+                {
+                    field.SetValue(component, Activator.CreateInstance(fieldType));
                 }
                 else if (fieldType == typeof(Material))
                 {

@@ -90,6 +90,8 @@ namespace UnityEngine
             return copy;
         }
 
+        static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
         // Copies what Unity would serialize: every field of an engine type, public and [SerializeField]
         // fields of a script; object references inside the copied tree point at the copy.
         static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
@@ -105,6 +107,7 @@ namespace UnityEngine
                     Type ft = f.FieldType;
                     if (ft.IsValueType || ft == typeof(string)) f.SetValue(to, v);
                     else if (v is Object o) f.SetValue(to, map.TryGetValue(o, out var m) ? m : o);
+                    else if (!engine && v != null && ft.IsSerializable && !ft.IsArray) f.SetValue(to, memberwiseClone.Invoke(v, null));
                     else if (v is Array a && !a.GetType().GetElementType().IsSubclassOf(typeof(Delegate)))
                     {
                         var na = (Array)a.Clone();
