@@ -137,7 +137,7 @@ public static class GuiHelper
         if (isDiscrete)
         {
             discrete.SetBigNumShort("Amount", perPeriod);
-            discrete.SetString("Period", period.ToString("0.#", CultureInfo.InvariantCulture) + "s");
+            discrete.SetString("Period", "/ " + period.ToString("0.#", CultureInfo.InvariantCulture) + "s");
         }
         else
         {
