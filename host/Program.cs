@@ -219,6 +219,9 @@ public static class Scene
         guiObject.AddComponent<EventSystem>();
         Gui gui = guiObject.AddComponent<Gui>();
         Fill(gui);
+        gui.DinoCamera.Camera.transform.SetParent(gui.DinoCamera.CameraPivot, false);
+        I2.Loc.LocalizationManager.Assets.Clear();
+        I2.Loc.LocalizationManager.Assets.Add(new TMP_FontAsset { name = "LiberationSans" });
         DebugPanel debug = Child(guiObject.transform, "Debug").AddComponent<DebugPanel>();
         Fill(debug);
 

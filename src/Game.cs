@@ -94,12 +94,17 @@ public class Game : MonoBehaviour
     }
 
     /// <summary>
-    /// After a building or an age unlocks: the housing of the new age, and each tutorial once when
-    /// its rule starts.
+    /// After a building or an age unlocks: the housing and clothes of the new age, and each tutorial
+    /// once when its rule starts.
     /// </summary>
     void OnUnlock(IncrementalUpgrade upgrade)
     {
         World.Housing.ShowCurrentHousing();
+        Gui.Views.DinoList.UpdateClothes();
+        foreach (DinoBehaviour dino in World.Dinos)
+        {
+            dino.UpdateClothes();
+        }
         if (Incremental.UseBartering && !bartering)
         {
             Gui.Views.BarteringTutorial.Push();
