@@ -39,7 +39,6 @@ public static class Host
         Input.KeysDown.Clear();
         Input.touches = new Touch[0];
         Input.MouseHeld = false;
-        SaveManager.Load();
         Scene.Build();
         Wait(Settle);
     }

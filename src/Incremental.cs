@@ -265,14 +265,13 @@ namespace Incremental
         /// <summary>
         /// Starts the next run in place, so listeners stay: the points and the dinos are kept.
         /// </summary>
-        public IncrementalState Prestige()
+        public void Prestige()
         {
             PrestigePoints += PrestigePointsGenerated;
             Produced = 0;
             Buildings.Clear();
             Amounts = New().Amounts;
             Changed();
-            return this;
         }
 
         void Add(IncrementalAmount amount)

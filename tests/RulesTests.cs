@@ -121,13 +121,13 @@ public class RulesTests
         state.Buy(dino);
         state.IncrementAmount(new IncrementalAmount(Wood, 200000));
         Assert.Equal(31, state.PrestigePointsGenerated);
-        var next = state.Prestige();
-        Assert.Equal(31, next.PrestigePoints);
-        Assert.Empty(next.Buildings);
-        Assert.Equal(0, next.PrestigePointsGenerated);
-        Assert.True(next.Buy(build));
-        var bonus = 1 + next.MultiplierForPrestigePoints(31).Value;
-        Assert.Equal(first.BaseOutput * (1 + Dinos.List[0].Bonus) * bonus, Output(next), 9);
+        state.Prestige();
+        Assert.Equal(31, state.PrestigePoints);
+        Assert.Empty(state.Buildings);
+        Assert.Equal(0, state.PrestigePointsGenerated);
+        Assert.True(state.Buy(build));
+        var bonus = 1 + state.MultiplierForPrestigePoints(31).Value;
+        Assert.Equal(first.BaseOutput * (1 + Dinos.List[0].Bonus) * bonus, Output(state), 9);
     }
 
     [Fact]
