@@ -71,6 +71,9 @@ public static class Host
                     Input.KeysDown.Add(KeyCode.Escape);
                     PlayerLoop.RunFrame();
                     break;
+                case "debug":
+                    GameObject.Find("Gui/Debug").GetComponent<DebugPanel>().ShowButtonBoxes();
+                    break;
                 case "wait": Wait(Number(words[1])); return "ok";
                 case "show": return Screen();
                 case "quit":
@@ -92,11 +95,25 @@ public static class Host
         return float.Parse(word, CultureInfo.InvariantCulture);
     }
 
+    /// <summary>The object at a path as show prints it: NAME#2 is the second sibling of that name.</summary>
     static GameObject Find(string path)
     {
-        GameObject found = GameObject.Find(path);
-        if (found == null || !found.activeInHierarchy) throw new ArgumentException("nothing shown at " + path);
-        return found;
+        string[] names = path.Split('/');
+        GameObject root = GameObject.Find(names[0]);
+        Transform found = root == null ? null : root.transform;
+        for (int i = 1; i < names.Length && found != null; i++)
+        {
+            string[] parts = names[i].Split('#');
+            int nth = parts.Length > 1 ? int.Parse(parts[1]) : 1;
+            Transform parent = found;
+            found = null;
+            for (int c = 0; c < parent.childCount && found == null; c++)
+            {
+                if (parent.GetChild(c).name == parts[0] && --nth == 0) found = parent.GetChild(c);
+            }
+        }
+        if (found == null || !found.gameObject.activeInHierarchy) throw new ArgumentException("nothing shown at " + path);
+        return found.gameObject;
     }
 
     /// <summary>Press and release over the first object at or under the target that takes pointer input.</summary>
@@ -120,7 +137,7 @@ public static class Host
         foreach (IPointerClickHandler h in handler.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
     }
 
-    /// <summary>A mouse drag over the world, from the middle of the screen, over a few frames.</summary>
+    /// <summary>A mouse drag from the middle of the screen, over a few frames.</summary>
     static void Drag(float dx, float dy)
     {
         var start = new Vector3(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2);
@@ -155,9 +172,12 @@ public static class Host
         Button button = t.GetComponent<Button>();
         if (button != null) text.AppendLine(path + " [" + (button.IsInteractable() ? "button" : "disabled") + "]");
         else if (label != null && !string.IsNullOrEmpty(label.text)) text.AppendLine(path + ": " + label.text);
+        var seen = new Dictionary<string, int>();
         for (int i = 0; i < t.childCount; i++)
         {
-            Describe(t.GetChild(i), path + "/" + t.GetChild(i).name, text);
+            string name = t.GetChild(i).name;
+            seen[name] = seen.GetValueOrDefault(name) + 1;
+            Describe(t.GetChild(i), path + "/" + name + (seen[name] > 1 ? "#" + seen[name] : ""), text);
         }
     }
 }
@@ -214,11 +234,14 @@ public static class Scene
 
         var guiObject = new GameObject("Gui");
         ((RectTransform)guiObject.transform).sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
+        guiObject.transform.position = new Vector3(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2);
         guiObject.AddComponent<GraphicRaycaster>();
         guiObject.AddComponent<EventSystem>();
         Gui gui = guiObject.AddComponent<Gui>();
         Fill(gui);
         gui.DinoCamera.Camera.transform.SetParent(gui.DinoCamera.CameraPivot, false);
+        gui.DinoCamera.MinDistance = 20;
+        gui.DinoCamera.MaxDistance = 40;
         I2.Loc.LocalizationManager.Assets.Clear();
         I2.Loc.LocalizationManager.Assets.Add(new TMP_FontAsset { name = "LiberationSans" });
         DebugPanel debug = Child(guiObject.transform, "Debug").AddComponent<DebugPanel>();
@@ -245,6 +268,11 @@ public static class Scene
         }
         huds.DinoUnlockButton.gameObject.SetActive(false);
 
+        // The main menu's buttons in a row along the bottom edge from the left, the top bar's along the top.
+        MainMenuPanel menu = gui.MainMenu;
+        Row(new Button[] { menu.Settings.Button, menu.Shop.Button, menu.AdBoost.Button }, -1);
+        Row(new Button[] { gui.TopBar.DinoButton.Button, gui.TopBar.PhotoButton, gui.TopBar.AsteroidButton }, 1);
+
         DinoListPanel list = gui.DinoList;
         ((RectTransform)list.Scroll.transform).sizeDelta = new Vector2(UnityEngine.Screen.width, 600);
         list.Scroll.Content.pivot = new Vector2(0, 0.5f);
@@ -261,6 +289,16 @@ public static class Scene
         gui.MainMenu.ShowInstant();
         gui.TopBar.ShowInstant();
         gui.BuildingStats.ShowInstant();
+    }
+
+    static void Row(Button[] buttons, int edge)
+    {
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            var rect = (RectTransform)buttons[i].transform;
+            rect.sizeDelta = new Vector2(150, 150);
+            rect.position = new Vector3(75 + 150 * i, edge < 0 ? 75 : UnityEngine.Screen.height - 75);
+        }
     }
 
     static GameObject Child(Transform parent, string name)

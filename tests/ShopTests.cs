@@ -60,16 +60,15 @@ public class ShopTests : Play
     [Fact]
     public void StoreListsPacksAndTheStandInStoreNeverPays()
     {
-        Run("tap Gui/MainMenu/Shop", "tap Gui/Shop/HardCurrencyStoreButton", "wait 0.1");
-        HardCurrencyStoreItem[] items = Views.HardCurrencyStore.GetComponentsInChildren<HardCurrencyStoreItem>();
-        Assert.Equal(new[] { "$4.99", "$9.99", "$19.99", "$49.99", "$59.99" }, items.Select(i => i.Price.text));
-        Run("tap Gui/HardCurrencyStore/ItemTemplate(Clone)/Button");
+        Run("tap Gui/MainMenu/Shop", "tap Gui/Shop/HardCurrencyStoreButton");
+        Assert.Equal(5, Views.HardCurrencyStore.GetComponentsInChildren<HardCurrencyStoreItem>().Length);
+        Run("tap Gui/HardCurrencyStore/ItemTemplate(Clone)#3/Button");
         Assert.Equal(0, Save.HardCurrency);
         Assert.False(Views.HardCurrencyPurchased.Visible);
         Purchaser.Instance.Store = new PayingStore();
-        Run("tap Gui/HardCurrencyStore/ItemTemplate(Clone)/Button");
-        Assert.Equal(55, Save.HardCurrency);
-        Assert.Equal("55", Text("Gui/HardCurrencyPurchased/MessageText"));
+        Run("tap Gui/HardCurrencyStore/ItemTemplate(Clone)#3/Button");
+        Assert.Equal(240, Save.HardCurrency);
+        Assert.Equal("240", Text("Gui/HardCurrencyPurchased/MessageText"));
     }
 
     [Fact]

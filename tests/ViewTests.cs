@@ -1,6 +1,5 @@
 using System.IO;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 public class ViewTests : Play
@@ -19,8 +18,7 @@ public class ViewTests : Play
         Assert.Same(Views.DinoList.NotOwnedMaterial, items[2].GetComponentInChildren<Renderer>().sharedMaterial);
         Assert.Equal("<sprite name=Food> 176", Text("Gui/DinoList/NewDinoPrice"));
         Assert.True(items[0].Focus);
-        Views.DinoList.Scroll.OnDrag(new PointerEventData(null) { delta = new Vector2(-600, 0) });
-        Run("wait 0.1");
+        Run("drag -600 0");
         Assert.False(items[0].Focus);
         Assert.True(items[2].Focus);
         Run("back");
@@ -31,7 +29,6 @@ public class ViewTests : Play
     public void PhotoModeCyclesDinosTurnsZoomsAndShares()
     {
         BuyDinos(3);
-        Views.DinoCamera.MaxDistance = 40;
         Run("tap Gui/TopBar/PhotoButton");
         DinoBehaviour[] dinos = Game.Instance.World.Dinos.ToArray();
         foreach (DinoBehaviour dino in dinos) dino.StopMoving();
@@ -55,20 +52,13 @@ public class ViewTests : Play
     public void DebugBoxesPaintEachButtonInItsOwnColour()
     {
         DebugPanel debug = Find("Gui/Debug").GetComponent<DebugPanel>();
-        debug.width = debug.height = 60;
-        foreach (string button in new[] { "Settings", "Shop" })
-        {
-            RectTransform rect = (RectTransform)Find("Gui/MainMenu/" + button + "/Button").transform;
-            rect.SetParent(Find("Gui").transform, false);
-            rect.sizeDelta = new Vector2(20, 20);
-            rect.GetChild(0).gameObject.SetActive(false);
-            rect.anchoredPosition = button == "Shop" ? new Vector2(50, 50) : Vector2.zero;
-        }
-        debug.ShowButtonBoxes();
+        debug.width = 400;
+        debug.height = 200;
+        Run("debug");
         Texture2D texture = debug.DebugImage.sprite.texture;
         Assert.Equal(Color.blue, texture.GetPixel(5, 5));
-        Assert.Equal(Color.green, texture.GetPixel(50, 50));
-        Assert.Equal(new Color(0, 0, 0, 0), texture.GetPixel(30, 30));
+        Assert.Equal(Color.green, texture.GetPixel(200, 100));
+        Assert.Equal(new Color(0, 0, 0, 0), texture.GetPixel(200, 190));
     }
 
     [Fact]

@@ -32,6 +32,7 @@ namespace Pomelo.Notifications
             var registry = new LocalNotificationsRegistry();
             if (Registers != null) Registers(registry);
             Scheduled = registry.Notifications;
+            foreach (var n in Scheduled) Console.Error.WriteLine("Notification at " + n.Time + ": " + n.Message);
         }
     }
 }

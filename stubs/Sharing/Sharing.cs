@@ -8,6 +8,7 @@ public static class Sharing
 
     public static void Share(string path, string text)
     {
+        System.Console.Error.WriteLine("Shared " + path + ": " + text);
         Shared.Add(new KeyValuePair<string, string>(path, text));
     }
 }

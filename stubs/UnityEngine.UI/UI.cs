@@ -26,7 +26,33 @@ namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour { }
 
-    public class EventSystem : UIBehaviour { }
+    /// <summary>Sends a drag to the first object under the pointer, at or above a raycast hit, that takes drags.</summary>
+    public class EventSystem : UIBehaviour
+    {
+        IDragHandler dragged;
+        Vector2 lastPosition;
+
+        void Update()
+        {
+            if (Input.GetMouseButtonDown(0))
+            {
+                dragged = null;
+                var results = new List<RaycastResult>();
+                GetComponent<UI.GraphicRaycaster>().Raycast(new PointerEventData(this) { position = Input.mousePosition }, results);
+                foreach (var result in results)
+                {
+                    dragged = result.gameObject.GetComponentInParent<IDragHandler>();
+                    if (dragged != null) break;
+                }
+            }
+            else if (dragged != null && (Input.GetMouseButton(0) || Input.GetMouseButtonUp(0)))
+            {
+                dragged.OnDrag(new PointerEventData(this) { position = Input.mousePosition, delta = (Vector2)Input.mousePosition - lastPosition });
+            }
+            if (Input.GetMouseButtonUp(0)) dragged = null;
+            lastPosition = Input.mousePosition;
+        }
+    }
 
     public class PointerEventData
     {

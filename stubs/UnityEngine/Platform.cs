@@ -27,7 +27,11 @@ namespace UnityEngine
         public static List<string> OpenedURLs = new List<string>();
         public static bool QuitRequested;
 
-        public static void OpenURL(string url) { OpenedURLs.Add(url); }
+        public static void OpenURL(string url)
+        {
+            Console.Error.WriteLine("Opened " + url);
+            OpenedURLs.Add(url);
+        }
         public static void Quit() { QuitRequested = true; }
 
         public static string persistentDataPath
