@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 
 /// <summary>
 /// A number for amounts that grow far past int.
@@ -18,9 +17,7 @@ public struct BigNum
     public static implicit operator BigNum(int value) { return new BigNum(value); }
 
     public static BigNum operator *(BigNum a, BigNum b) { return a.Value * b.Value; }
-    public static BigNum operator /(BigNum a, BigNum b) { return a.Value / b.Value; }
     public static BigNum operator +(BigNum a, BigNum b) { return a.Value + b.Value; }
-    public static BigNum operator -(BigNum a, BigNum b) { return a.Value - b.Value; }
     public static bool operator ==(BigNum a, BigNum b) { return a.Value == b.Value; }
     public static bool operator !=(BigNum a, BigNum b) { return a.Value != b.Value; }
     public static bool operator <(BigNum a, BigNum b) { return a.Value < b.Value; }
@@ -35,5 +32,4 @@ public struct BigNum
 
     public override bool Equals(object obj) { return obj is BigNum && ((BigNum)obj).Value == Value; }
     public override int GetHashCode() { return Value.GetHashCode(); }
-    public override string ToString() { return Value.ToString(CultureInfo.InvariantCulture); }
 }

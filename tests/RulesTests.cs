@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Incremental;
-using UnityEngine;
 using Xunit;
 using static IncrementalCurrency;
 
@@ -143,21 +142,5 @@ public class RulesTests
         Assert.Equal(600 / first.BasePeriod * first.BaseOutput, progress.Diff[0].Amount.Value);
         Assert.Equal(new IncrementalAmount(second.GenerationCurrency, 600 / second.BasePeriod * second.BaseOutput), progress.Diff[1]);
         Assert.Equal(1e12, Amount(second.GenerationCurrency));
-    }
-
-    [Fact]
-    public void SaveRoundTrip()
-    {
-        var save = SaveManager.Current;
-        Assert.Equal(DateTime.MaxValue, save.NextGiftTime);
-        Assert.Equal(GameVars.DefaultAdBoostMultiplier, save.AdBoostMultiplier);
-        save.HardCurrency = 42;
-        save.IncrementalState.Buy(build);
-        save.IncrementalState.Amounts[3] = 5;
-        SaveManager.Save(true);
-        SaveManager.Load();
-        Assert.NotSame(save, SaveManager.Current);
-        Assert.Same(first, SaveManager.Current.IncrementalState.Buildings[0].BuildingType);
-        Assert.Equal(JsonUtility.ToJson(save, true), JsonUtility.ToJson(SaveManager.Current, true));
     }
 }

@@ -1,6 +1,4 @@
 // Stand-in for Unity Timeline's PlayableDirector: a clock that plays to its duration; nothing is animated.
-using System;
-
 namespace UnityEngine.Playables
 {
     public enum PlayState { Paused, Playing }
@@ -10,13 +8,10 @@ namespace UnityEngine.Playables
         public double time;
         public double duration = 1;
         public PlayState state { get; private set; }
-        /// <summary>Stand-in only: how often Evaluate was called.</summary>
-        [NonSerialized] public int Evaluations;
 
         public void Play() { state = PlayState.Playing; }
-        public void Pause() { state = PlayState.Paused; }
         public void Stop() { time = 0; state = PlayState.Paused; }
-        public void Evaluate() { Evaluations++; }
+        public void Evaluate() { }
 
         void Update()
         {

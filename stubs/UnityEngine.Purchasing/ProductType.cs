@@ -1,5 +1,5 @@
 // Stand-in for Unity IAP's product kinds.
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable }
 }

@@ -1,5 +1,4 @@
 // Stand-in for Unity UI: events, pointer input, graphics and their meshes, buttons, row layout, raycasts.
-using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -13,7 +12,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { calls.Add(call); }
         public void RemoveListener(UnityAction call) { calls.RemoveAll(c => c == call); }
-        public void RemoveAllListeners() { calls.Clear(); }
 
         public void Invoke()
         {
@@ -68,9 +66,7 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler { void OnEndDrag(PointerEventData eventData); }
 }
 
 namespace UnityEngine.UI
@@ -125,22 +121,7 @@ namespace UnityEngine.UI
             }
         }
 
-        // One quad over the rect: bottom-left, top-left, top-right, bottom-right.
-        protected virtual void OnPopulateMesh(VertexHelper vh)
-        {
-            Rect r = rectTransform.rect;
-            var quad = new UIVertex[4];
-            for (int i = 0; i < 4; i++)
-            {
-                bool right = i >= 2, top = i == 1 || i == 2;
-                quad[i] = UIVertex.simpleVert;
-                quad[i].position = new Vector3(right ? r.xMax : r.xMin, top ? r.yMax : r.yMin);
-                quad[i].color = color;
-                quad[i].uv0 = new Vector2(right ? 1 : 0, top ? 1 : 0);
-            }
-            vh.Clear();
-            vh.AddUIVertexQuad(quad);
-        }
+        protected virtual void OnPopulateMesh(VertexHelper vh) { }
     }
 
     public class Image : Graphic
@@ -193,7 +174,6 @@ namespace UnityEngine.UI
     public class HorizontalLayoutGroup : UIBehaviour
     {
         public RectOffset padding = new RectOffset();
-        public float spacing;
 
         void LateUpdate() { SetLayoutHorizontal(); }
 
@@ -206,14 +186,14 @@ namespace UnityEngine.UI
             {
                 if (c.gameObject.activeSelf) row.Add((RectTransform)c);
             }
-            float width = padding.horizontal + spacing * Math.Max(0, row.Count - 1);
+            float width = padding.horizontal;
             foreach (var c in row) width += c.sizeDelta.x;
             own.sizeDelta = new Vector2(width, own.sizeDelta.y);
             float x = own.rect.xMin + padding.left;
             foreach (var c in row)
             {
                 c.localPosition = new Vector3(x - c.rect.xMin, c.localPosition.y, c.localPosition.z);
-                x += c.sizeDelta.x + spacing;
+                x += c.sizeDelta.x;
             }
         }
     }
@@ -227,24 +207,12 @@ namespace UnityEngine.UI
             for (int i = all.Length - 1; i >= 0; i--)
             {
                 Graphic g = all[i];
-                if (!g.enabled || !g.raycastTarget || !Blocks(g.transform)) continue;
+                if (!g.enabled || !g.raycastTarget) continue;
                 Vector3 p = g.transform.position, s = g.transform.lossyScale;
                 Rect r = g.rectTransform.rect;
                 var screen = new Rect(p.x + r.x * s.x, p.y + r.y * s.y, r.width * s.x, r.height * s.y);
                 if (screen.Contains(eventData.position)) resultAppendList.Add(new RaycastResult { gameObject = g.gameObject });
             }
-        }
-
-        static bool Blocks(Transform t)
-        {
-            for (; t != null; t = t.parent)
-            {
-                foreach (var c in t.gameObject.components)
-                {
-                    if (c is CanvasGroup g && g.enabled && !g.blocksRaycasts) return false;
-                }
-            }
-            return true;
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's camera, rendering, physics, canvas group, audio, particle and animator components.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -30,17 +29,11 @@ namespace UnityEngine
         public Material sharedMaterial;
     }
 
-    public class Material : Object
-    {
-        public Color color = Color.white;
-        public Material() { }
-        public Material(Material source) { name = source.name; color = source.color; }
-    }
+    public class Material : Object { }
 
     public struct RaycastHit
     {
         public float distance;
-        public Vector3 point;
     }
 
     // No colliders exist here, so casts never hit.
@@ -57,7 +50,6 @@ namespace UnityEngine
     {
         public float alpha = 1;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public class AudioClip : Object
@@ -69,8 +61,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float minDistance = 1, maxDistance = 500;
-        /// <summary>Stand-in only: every clip played, in order.</summary>
-        [NonSerialized] public List<AudioClip> Played = new List<AudioClip>();
         [NonSerialized] float endTime = -1;
 
         public bool isPlaying { get { return Time.time < endTime; } }
@@ -79,7 +69,6 @@ namespace UnityEngine
 
         public void PlayDelayed(float delay)
         {
-            Played.Add(clip);
             endTime = Time.time + delay + (clip != null ? clip.length : 1);
         }
     }
@@ -88,16 +77,12 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        /// <summary>Stand-in only: how often Play was called.</summary>
-        [NonSerialized] public int PlayCount;
-        public void Play() { PlayCount++; }
+        public void Play() { }
     }
 
     public class Animator : Behaviour
     {
         public float speed = 1;
-        Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
+        public void SetBool(string name, bool value) { }
     }
 }

@@ -19,8 +19,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
         public static bool operator ==(Object a, Object b) { return (!a || !b) ? (!a && !b) : ReferenceEquals(a, b); }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public override bool Equals(object o) { return ReferenceEquals(this, o); }
-        public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         public static void Destroy(Object o)
@@ -108,18 +106,12 @@ namespace UnityEngine
                     if (ft.IsValueType || ft == typeof(string)) f.SetValue(to, v);
                     else if (v is Object o) f.SetValue(to, map.TryGetValue(o, out var m) ? m : o);
                     else if (!engine && v != null && ft.IsSerializable && !ft.IsArray) f.SetValue(to, memberwiseClone.Invoke(v, null));
-                    else if (v is Array a && !a.GetType().GetElementType().IsSubclassOf(typeof(Delegate)))
+                    else if (v is Array a)
                     {
                         var na = (Array)a.Clone();
                         for (int i = 0; i < na.Length; i++)
                             if (na.GetValue(i) is Object e && map.TryGetValue(e, out var me)) na.SetValue(me, i);
                         f.SetValue(to, na);
-                    }
-                    else if (v is IList list && ft.IsGenericType && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]))
-                    {
-                        var nl = (IList)Activator.CreateInstance(ft);
-                        foreach (var e in list) nl.Add(e is Object eo && map.TryGetValue(eo, out var me) ? me : e);
-                        f.SetValue(to, nl);
                     }
                 }
             }
@@ -132,8 +124,6 @@ namespace UnityEngine
         [NonSerialized] Transform ownTransform;
         internal bool activeSelf_ = true;
         public int layer;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -278,10 +268,8 @@ namespace UnityEngine
         public override string name { get { return owner.name; } set { owner.name = value; } }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
     }
 
     public class Behaviour : Component
@@ -300,37 +288,20 @@ namespace UnityEngine
     public class Coroutine : YieldInstruction
     {
         internal IEnumerator root;
-        internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal float resumeTime;
-        internal Coroutine waitFor;
         internal bool done;
 
         // Runs until the next yield; false once finished.
         internal bool Step()
         {
-            if (waitFor != null && !waitFor.done) return true;
             if (Time.time < resumeTime) return true;
-            waitFor = null;
-            while (stack.Count > 0)
+            if (!root.MoveNext())
             {
-                IEnumerator top = stack.Peek();
-                if (!top.MoveNext())
-                {
-                    stack.Pop();
-                    continue;
-                }
-                object y = top.Current;
-                if (y is WaitForSeconds w) resumeTime = Time.time + w.seconds;
-                else if (y is Coroutine c) waitFor = c;
-                else if (y is IEnumerator e)
-                {
-                    stack.Push(e);
-                    continue;
-                }
-                return true;
+                done = true;
+                return false;
             }
-            done = true;
-            return false;
+            if (root.Current is WaitForSeconds w) resumeTime = Time.time + w.seconds;
+            return true;
         }
     }
 
@@ -343,7 +314,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             var c = new Coroutine { root = routine };
-            c.stack.Push(routine);
             if (c.Step()) coroutines.Add(c);
             return c;
         }
@@ -355,13 +325,6 @@ namespace UnityEngine
                 if (c.root == routine) c.done = true;
             }
             coroutines.RemoveAll(c => c.root == routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine == null) return;
-            routine.done = true;
-            coroutines.Remove(routine);
         }
 
         public void StopAllCoroutines()
@@ -376,7 +339,6 @@ namespace UnityEngine
         public static float deltaTime = 0.05f;
         public static float time;
         public static float realtimeSinceStartup;
-        public static int frameCount;
     }
 
     /// <summary>Stand-in only: the part of the Unity player that runs frames and calls the script messages.</summary>
@@ -392,7 +354,6 @@ namespace UnityEngine
             foreach (var go in All.ToArray()) go.MarkDestroyed();
             Loaded = false;
             Time.time = Time.realtimeSinceStartup = 0;
-            Time.frameCount = 0;
         }
 
         /// <summary>One frame: Awake and OnEnable of new behaviours, Start, Update, coroutines, LateUpdate.</summary>
@@ -434,7 +395,6 @@ namespace UnityEngine
             Input.EndFrame();
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += Time.deltaTime;
-            Time.frameCount++;
         }
 
         /// <summary>Sends a message such as OnApplicationPause or OnApplicationQuit to every active behaviour.</summary>

@@ -10,13 +10,11 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static void Log(object message) { Console.Error.WriteLine(message); }
         public static void Log(object message, Object context) { Console.Error.WriteLine(message); }
-        public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
     }
 
-    public enum RuntimePlatform { WindowsEditor, Android, IPhonePlayer }
+    public enum RuntimePlatform { Android, IPhonePlayer }
 
     public static class Application
     {

@@ -12,7 +12,6 @@ namespace UnityEngine
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             Reported[achievementID] = progress;
-            if (callback != null) callback(true);
         }
     }
 }

@@ -2,7 +2,6 @@
 using System;
 using System.IO;
 using System.IO.Compression;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -12,7 +11,7 @@ namespace UnityEngine
         public virtual int height { get; protected set; }
     }
 
-    public enum TextureFormat { RGB24, RGBA32, ARGB32 }
+    public enum TextureFormat { RGB24, RGBA32 }
 
     public class Texture2D : Texture
     {
@@ -63,23 +62,29 @@ namespace UnityEngine
             using (var z = new ZLibStream(idat, CompressionLevel.Optimal, true)) z.Write(raw);
             var png = new MemoryStream();
             png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-            Chunk(png, "IHDR", Be(width).Concat(Be(height)).Concat(new byte[] { 8, (byte)(ch * 4 - 10), 0, 0, 0 }).ToArray());
+            byte[] w = Be(width), h = Be(height);
+            Chunk(png, "IHDR", new byte[] { w[0], w[1], w[2], w[3], h[0], h[1], h[2], h[3], 8, (byte)(ch * 4 - 10), 0, 0, 0 });
             Chunk(png, "IDAT", idat.ToArray());
-            Chunk(png, "IEND", []);
+            Chunk(png, "IEND", new byte[0]);
             return png.ToArray();
         }
 
         static byte B(float v) => (byte)Math.Round(Mathf.Clamp01(v) * 255);
         static byte[] Be(int v) => new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v };
-        static readonly uint[] crcTable = Enumerable.Range(0, 256).Select(n => Enumerable.Range(0, 8)
-            .Aggregate((uint)n, (c, _) => (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1)).ToArray();
 
         // Length, type, data, then CRC-32 of type and data.
         static void Chunk(Stream s, string type, byte[] data)
         {
-            byte[] body = type.Select(t => (byte)t).Concat(data).ToArray();
-            uint crc = ~body.Aggregate(~0u, (c, b) => crcTable[(c ^ b) & 255] ^ (c >> 8));
-            s.Write(Be(body.Length - 4)); s.Write(body); s.Write(Be((int)crc));
+            var body = new byte[4 + data.Length];
+            for (int i = 0; i < 4; i++) body[i] = (byte)type[i];
+            data.CopyTo(body, 4);
+            uint crc = ~0u;
+            foreach (byte b in body)
+            {
+                crc ^= b;
+                for (int i = 0; i < 8; i++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
+            }
+            s.Write(Be(body.Length - 4)); s.Write(body); s.Write(Be((int)~crc));
         }
     }
 
@@ -91,16 +96,16 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth)
         {
             this.width = width; this.height = height;
-            pixels = Enumerable.Repeat(Color.black, width * height).ToArray();
+            pixels = new Color[width * height];
+            Array.Fill(pixels, Color.black);
         }
     }
 
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect };
+            new Sprite { texture = texture };
     }
 }
