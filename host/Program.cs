@@ -270,8 +270,8 @@ public static class Scene
 
         // The main menu's buttons in a row along the bottom edge from the left, the top bar's along the top.
         MainMenuPanel menu = gui.MainMenu;
-        Row(new Button[] { menu.Settings.Button, menu.Shop.Button, menu.AdBoost.Button }, -1);
-        Row(new Button[] { gui.TopBar.DinoButton.Button, gui.TopBar.PhotoButton, gui.TopBar.AsteroidButton }, 1);
+        Row(new Button[] { menu.Settings.Button, menu.Shop.Button, menu.AdBoost.Button }, 75);
+        Row(new Button[] { gui.TopBar.DinoButton.Button, gui.TopBar.PhotoButton, gui.TopBar.AsteroidButton }, UnityEngine.Screen.height - 75);
 
         DinoListPanel list = gui.DinoList;
         ((RectTransform)list.Scroll.transform).sizeDelta = new Vector2(UnityEngine.Screen.width, 600);
@@ -291,13 +291,13 @@ public static class Scene
         gui.BuildingStats.ShowInstant();
     }
 
-    static void Row(Button[] buttons, int edge)
+    static void Row(Button[] buttons, float y)
     {
         for (int i = 0; i < buttons.Length; i++)
         {
             var rect = (RectTransform)buttons[i].transform;
             rect.sizeDelta = new Vector2(150, 150);
-            rect.position = new Vector3(75 + 150 * i, edge < 0 ? 75 : UnityEngine.Screen.height - 75);
+            rect.position = new Vector3(75 + 150 * i, y);
         }
     }
 
