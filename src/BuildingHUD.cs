@@ -100,6 +100,10 @@ public class BuildingHUDExchange : BuildingHUDBase
 	{
 		float percentage = 0.1f; 
 		
+		if (sourceBehaviour == null || targetBehaviour == null) {
+			return;
+		}
+
 		IncrementalCurrency sourceCurrency = sourceBehaviour.Building.GenerationCurrency(Game.Instance.Incremental);
 		IncrementalCurrency targetCurrency = targetBehaviour.Building.GenerationCurrency(Game.Instance.Incremental);
 

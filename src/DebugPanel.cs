@@ -24,6 +24,8 @@ public class DebugPanel: Panel
 		Raycaster = Gui.Instance.Canvas.GetComponent<GraphicRaycaster>();
 		EventSystem = Gui.Instance.GetComponentInChildren<EventSystem>();
 
+		Destroy(sprite);
+		Destroy(texture);
 		texture = new Texture2D(width, height);
 		sprite = Sprite.Create(texture, new Rect(0,0,texture.width, texture.height), new Vector2(0.5f, 0.5f), 100);
 		DebugImage.sprite = sprite;

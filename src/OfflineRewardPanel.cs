@@ -9,6 +9,8 @@ public class OfflineRewardPanel : Panel
 
     public override void Start()
     {
+        base.Start();
+
         OkButton.onClick.AddListener(Hide);
     }
 

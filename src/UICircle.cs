@@ -76,6 +76,6 @@ public class UICircle : Graphic {
 	}
 
 	private Vector2 ProjectUV(Vector3 pos) {
-		return new Vector2 (-pos.x / rectTransform.rect.width + rectTransform.pivot.x, pos.y / rectTransform.rect.height + rectTransform.pivot.y);
+		return new Vector2 (pos.x / rectTransform.rect.width + rectTransform.pivot.x, pos.y / rectTransform.rect.height + rectTransform.pivot.y);
 	}
 }
