@@ -31,17 +31,17 @@ public class BuildingHUDBase : GuiView {
         Vector3 hqVp = Game.Instance.WorldCamera.Camera.WorldToViewportPoint(Vector3.zero);
 
         // position relative to HQ, within distance
-        float xx = Mathf.Clamp01((hqVp.z - vp.z + ZOffset) / ScaleDistance);
+        float depthAlpha = Mathf.Clamp01((hqVp.z - vp.z + ZOffset) / ScaleDistance);
 
         // not visible
-        if (xx == 0) {
+        if (depthAlpha == 0) {
             Content.SetActive(false);
         } else {
             // visible
             Content.SetActive(true);
 
             // evaluate scale of hud by distance
-            float scale = Mathf.Lerp(MinScale, MaxScale, xx);
+            float scale = Mathf.Lerp(MinScale, MaxScale, depthAlpha);
 
             // increase in size when zoomed in
             float zoomScale = Mathf.Lerp(1, CloseUpScale, 1-Game.Instance.WorldCamera.DistanceAlpha);
@@ -50,7 +50,7 @@ public class BuildingHUDBase : GuiView {
             Pivot.localScale = Vector3.one * scale * zoomScale;
 
             if (CanvasGroup != null) {
-                CanvasGroup.alpha = Mathf.Clamp01(xx);
+                CanvasGroup.alpha = Mathf.Clamp01(depthAlpha);
             }
         }
     }
@@ -306,10 +306,10 @@ public class BuildingHUDPanel: Panel
                 // lastSite is the previous entry in BuildingSites whether or not it has a
                 // building. The first site never gets an exchange.
                 if (lastSite != null && Game.Instance.Incremental.UseBartering) {
-                    GameObject exhange = UnityEngine.Object.Instantiate(ExchangeTemplate.gameObject, ExchangeTemplate.transform.position, ExchangeTemplate.transform.rotation, ExchangeTemplate.transform.parent);
-                    exhange.SetActive(true);
-                    exhange.GetComponent<BuildingHUDExchange>().Setup(site, lastSite);
-                    exchanges.Add(exhange.GetComponent<BuildingHUDExchange>());
+                    GameObject exchange = UnityEngine.Object.Instantiate(ExchangeTemplate.gameObject, ExchangeTemplate.transform.position, ExchangeTemplate.transform.rotation, ExchangeTemplate.transform.parent);
+                    exchange.SetActive(true);
+                    exchange.GetComponent<BuildingHUDExchange>().Setup(site, lastSite);
+                    exchanges.Add(exchange.GetComponent<BuildingHUDExchange>());
                 }
             }
 

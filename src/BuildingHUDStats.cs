@@ -109,9 +109,9 @@ public class BuildingHUDStats: BuildingHUDBase
 		}
 
 		
-		var colour2 = LevelProgress.color;
-		colour2.a = Building.LevelIterationProgress;
-		LevelProgress.color = colour2;
+		var progressColour = LevelProgress.color;
+		progressColour.a = Building.LevelIterationProgress;
+		LevelProgress.color = progressColour;
 		// The graphic is disabled at zero progress rather than drawn fully transparent.
 		LevelProgress.enabled = Building.LevelIterationProgress > 0;
 		

@@ -50,24 +50,24 @@ public class UICircle : Graphic {
 
 			// Rotating Vector2.up about Vector3.back turns it clockwise, so segment i spans step*i
 			// to step*(i+1) degrees from the top.
-			Vector2 vector1 = Quaternion.AngleAxis (step * i, Vector3.back) * Vector2.up;
-			Vector2 vector2 = Quaternion.AngleAxis (step * (i + 1), Vector3.back) * Vector2.up;
+			Vector2 startDirection = Quaternion.AngleAxis (step * i, Vector3.back) * Vector2.up;
+			Vector2 endDirection = Quaternion.AngleAxis (step * (i + 1), Vector3.back) * Vector2.up;
 
 			// Vertices run around the quad's edge; AddUIVertexQuad builds triangles 0-1-2 and
 			// 2-3-0 from them, so the order must stay consistent.
-			quad [0].position = vector2 * outerRadius;
+			quad [0].position = endDirection * outerRadius;
 			quad [0].color = outerColor;
 			quad [0].uv0 = ProjectUV (quad [0].position);
 
-			quad [1].position = vector2 * innerRadius;
+			quad [1].position = endDirection * innerRadius;
 			quad [1].color = innerColor;
 			quad [1].uv0 = ProjectUV (quad [1].position);
 
-			quad [2].position = vector1 * innerRadius;
+			quad [2].position = startDirection * innerRadius;
 			quad [2].color = innerColor;
 			quad [2].uv0 = ProjectUV (quad [2].position);
 
-			quad [3].position = vector1 * outerRadius;
+			quad [3].position = startDirection * outerRadius;
 			quad [3].color = outerColor;
 			quad [3].uv0 = ProjectUV (quad [3].position);
 
