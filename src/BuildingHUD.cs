@@ -122,7 +122,7 @@ public class BuildingHUDExchange : BuildingHUDBase
         // else, calculate percentage
         else { // 0.1f = 10%
             // 10% floored, never below 1: 25 gives 2, and 5 gives 1.
-            amount.Amount = BigNum.Max((amount.Amount * (BigNum) percentage).Floor(), 1);
+            amount.Amount = BigNum.Max((amount.Amount * percentage).Floor(), 1);
         }
 
         // limit amount to source

@@ -45,8 +45,7 @@ public class BuildingLevelUpPanel: Panel
 		this.buildingBehaviour = buildingBehaviour;
 		this.site = site;
 
-		var camera = buildingBehaviour.GetComponentInChildren<Camera>();
-		Game.Instance.WorldCamera.CustomFollow = camera;
+		Game.Instance.WorldCamera.CustomFollow = buildingBehaviour.GetComponentInChildren<Camera>();
 
 		// The listener moves 100 units back on its local z while the building camera is followed.
 		Game.Instance.WorldCamera.AudioListener.transform.localPosition = Vector3.back * 100;

@@ -50,7 +50,7 @@ public class GameVars
             var currency = (IncrementalCurrency)c;
             for (var j = 0; j < 5; j++)
             {
-                var cost = new IncrementalAmount(currency, (BigNum)BaseAmountToCurrency(amount, currency));
+                var cost = new IncrementalAmount(currency, BaseAmountToCurrency(amount, currency));
 
                 // Rounded because it looks nicer visually
                 cost.Amount = cost.Amount.Round();

@@ -62,11 +62,10 @@ public class GiftManager
         if (HasGiftAvailable) return;
 
         // Gift
-        var message = ScriptLocalization.NotificationGift;
         registry.Add(new NotificationConfig()
         {
             Time = SaveManager.Current.NextGiftTime,
-            Message = message
+            Message = ScriptLocalization.NotificationGift
         });
     }
 }
