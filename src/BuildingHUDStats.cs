@@ -234,10 +234,10 @@ public class BuildingHUDStats: BuildingHUDBase
 		LeveUpTimeline.Stop();
 		LeveUpTimeline.Play();
 
-		// Single-currency mode always uses audio slot 7. Otherwise the cost currency's enum value
+		// Single-currency mode always uses Money's audio slot. Otherwise the cost currency's enum value
 		// picks the slot. Out-of-range or empty slots stay silent, and no new sound starts while
 		// one is playing.
-		var currencyIndex = Game.Instance.Incremental.UseSingleCurrency ? 7 : (int)Building.BuildingType.CostCurrency;
+		var currencyIndex = Game.Instance.Incremental.UseSingleCurrency ? (int)IncrementalCurrency.Money : (int)Building.BuildingType.CostCurrency;
 		
 		if (currencyIndex < CurrencyAudio.Length && CurrencyAudio[currencyIndex] != null && !CurrencyAudioSource.isPlaying)
 		{
